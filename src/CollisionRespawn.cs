@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class CollisionRespawn : MonoBehaviour 
+{
+	public enum RespawnTypes { spawnPoint, checkpoint }
+	public RespawnTypes respawnType = RespawnTypes.spawnPoint;
+}
