@@ -48,4 +48,33 @@ public class BaseVehicle : MonoBehaviour
 	{
 		return false;
 	}
+	
+	void OnTriggerEnter (Collider other){
+		if (other.tag == TagManager.checkpoint) {
+			if (SingletonBehaviour<ParkingArea>.instance.TryToCheckPoint(other.transform)) {
+				other.gameObject.SetActive(false);
+			}
+		}
+	}
+
+    void OnCollisionEnter(Collision collision)
+    {
+        if (collision.gameObject.layer == TagManager.obstacleLayer)
+        {
+            if (collision.gameObject.GetComponent<CollisionRespawn>() != null)
+            {
+                // Obstacles with CollisionRespawn pick where the vehicle reappears after Continue.
+                respawnAfterContinue = true;
+                respawnPlace = collision.gameObject.GetComponent<CollisionRespawn>().respawnType;
+            }
+            if (!SingletonBehaviour<GameManager>.instance.settings.muteFX)
+                crashSound.Play();
+
+            // In baby mode crashes play the sound but don't offer Continue.
+            if (SingletonBehaviour<GameManager>.instance.selectedMode != GameManager.GameModes.baby)
+            {
+                SingletonBehaviour<GUIController>.instance.ShowContinue();
+            }
+        }
+    }
 }

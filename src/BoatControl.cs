@@ -182,8 +182,7 @@ public class BoatControl : BaseVehicle {
 
     public override bool MostlyStopped()
     {
-        // Only forward speed is compared, so any reversing speed also passes.
-        return Vector3.Dot(rigidbody.velocity, transform.forward) <= minParkingSpeed ? true : false;
+        return Mathf.Abs(Vector3.Dot(rigidbody.velocity, transform.forward)) <= minParkingSpeed ? true : false;
     }
 	
 	void OnTriggerStay (Collider coll) {
@@ -191,33 +190,4 @@ public class BoatControl : BaseVehicle {
 			waterSurface = coll.GetComponent<FloatableWater>();
 		}
 	}
-
-	void OnTriggerEnter (Collider other){
-		if (other.tag == TagManager.checkpoint) {
-			if (SingletonBehaviour<ParkingArea>.instance.TryToCheckPoint(other.transform)) {
-				other.gameObject.SetActive(false);
-			}
-		}
-	}
-
-    void OnCollisionEnter(Collision collision)
-    {
-        if (collision.gameObject.layer == TagManager.obstacleLayer)
-        {
-            if (collision.gameObject.GetComponent<CollisionRespawn>() != null)
-            {
-                // Obstacles with CollisionRespawn pick where the boat reappears after Continue.
-                respawnAfterContinue = true;
-                respawnPlace = collision.gameObject.GetComponent<CollisionRespawn>().respawnType;
-            }
-            if (!SingletonBehaviour<GameManager>.instance.settings.muteFX)
-                crashSound.Play();
-
-            // In baby mode crashes play the sound but don't offer Continue.
-            if (SingletonBehaviour<GameManager>.instance.selectedMode != GameManager.GameModes.baby)
-            {
-                SingletonBehaviour<GUIController>.instance.ShowContinue();
-            }
-        }
-    }
 }

@@ -94,10 +94,10 @@ public class Skidmarks : MonoBehaviour
 				last.tangent = newMark.tangent;
 
 				// Set position left and right of first link
-				last.posl = newMark.pos + right * width * 0.5f;
+				last.posl = last.pos + right * width * 0.5f;
 				// A strip's first section has no predecessor to take an edge direction from, so it
-				// borrows the tangent and edges of its first link.
-				last.posr = newMark.pos - right * width * 0.5f;
+				// borrows the tangent and edge direction of its first link.
+				last.posr = last.pos - right * width * 0.5f;
 			}						
 		}
 
