@@ -57,6 +57,7 @@ public class GUIController : SingletonBehaviour<GUIController>
     public Timer timer;
     delegate void VoidDelegate();
     VoidDelegate backAction;
+    VoidDelegate menuBackAction;
 
     static int gameOverCount;
 	static int GoCount;
@@ -186,6 +187,7 @@ public class GUIController : SingletonBehaviour<GUIController>
 	{
 		DisableAll();
 		panelShop.SetActive(true);
+		menuBackAction = backAction;
 		backAction = LeaveShop;
 	}
 
@@ -193,17 +195,20 @@ public class GUIController : SingletonBehaviour<GUIController>
 	{
 		panelShop.SetActive(false);
 		currentMenu.SetActive(true);
+		backAction = menuBackAction;
 	}
     public void EnterSettings()
     {
         DisableAll();
         panelSettings.SetActive(true);
+        menuBackAction = backAction;
         backAction = LeaveSettings;
     }
     public void LeaveSettings()
     {
         DisableAll();
         currentMenu.SetActive(true);
+        backAction = menuBackAction;
     }
     public void EnterLevels()
     {
