@@ -157,6 +157,7 @@ public class CarMain : SingletonBehaviour<CarMain>  {
 				{
 					invokeReverse = false;
 					canReverse = false;
+					CancelInvoke("CanReverse");
 				}
 				// else if not moving, or moving backwards 
 				else

@@ -84,12 +84,12 @@ public class GameManager : SingletonBehaviour<GameManager>
 			}
 		}
 
-		settings.muteFX = PlayerPrefs.GetInt("muteFX", settings.muteFX ? 1 : 0) == 1;
-		settings.muteMusic = PlayerPrefs.GetInt("muteMusic", settings.muteMusic ? 1 : 0) == 1;
-		settings.wheelSteering = PlayerPrefs.GetInt("wheelSteering", settings.wheelSteering ? 1 : 0) == 1;
-		settings.buttonSteering = PlayerPrefs.GetInt("buttonSteering", settings.buttonSteering ? 1 : 0) == 1;
-		settings.tiltSteering = PlayerPrefs.GetInt("tiltSteering", settings.tiltSteering ? 1 : 0) == 1;
-		settings.rightHanded = PlayerPrefs.GetInt("rightHanded", settings.rightHanded ? 1 : 0) == 1;
+		settings.muteFX = LoadSetting("muteFX", settings.muteFX);
+		settings.muteMusic = LoadSetting("muteMusic", settings.muteMusic);
+		settings.wheelSteering = LoadSetting("wheelSteering", settings.wheelSteering);
+		settings.buttonSteering = LoadSetting("buttonSteering", settings.buttonSteering);
+		settings.tiltSteering = LoadSetting("tiltSteering", settings.tiltSteering);
+		settings.rightHanded = LoadSetting("rightHanded", settings.rightHanded);
 		settings.sensitivity = PlayerPrefs.GetInt("sensitivity", settings.sensitivity);
 
 		everythingSet = true;
@@ -107,14 +107,24 @@ public class GameManager : SingletonBehaviour<GameManager>
 
 	void OnApplicationQuit()
 	{
-		PlayerPrefs.SetInt("muteFX", settings.muteFX ? 1 : 0);
-		PlayerPrefs.SetInt("muteMusic", settings.muteMusic ? 1 : 0);
-		PlayerPrefs.SetInt("wheelSteering", settings.wheelSteering ? 1 : 0);
-		PlayerPrefs.SetInt("buttonSteering", settings.buttonSteering ? 1 : 0);
-		PlayerPrefs.SetInt("tiltSteering", settings.tiltSteering ? 1 : 0);
-		PlayerPrefs.SetInt("rightHanded", settings.rightHanded ? 1 : 0);
+		SaveSetting("muteFX", settings.muteFX);
+		SaveSetting("muteMusic", settings.muteMusic);
+		SaveSetting("wheelSteering", settings.wheelSteering);
+		SaveSetting("buttonSteering", settings.buttonSteering);
+		SaveSetting("tiltSteering", settings.tiltSteering);
+		SaveSetting("rightHanded", settings.rightHanded);
 		PlayerPrefs.SetInt("sensitivity", settings.sensitivity);
 		PlayerPrefs.Save();
+	}
+
+	bool LoadSetting(string key, bool value)
+	{
+		return PlayerPrefs.GetInt(key, value ? 1 : 0) == 1;
+	}
+
+	void SaveSetting(string key, bool value)
+	{
+		PlayerPrefs.SetInt(key, value ? 1 : 0);
 	}
 
 	void SaveProgress()

@@ -164,9 +164,4 @@ public static class PlayerPrefsX
 	{
 		PlayerPrefs.SetInt(key, value ? 1 : 0);
 	}
-
-	public static bool GetBool(string key)
-	{
-		return PlayerPrefs.GetInt(key, 0) == 1;
-	}
 }

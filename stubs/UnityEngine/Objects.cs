@@ -274,6 +274,7 @@ namespace UnityEngine
 		internal bool awoken, live, started;
 
 		public void Invoke(string methodName, float time) { Engine.w.invokes.Add((this, methodName, Engine.w.time + time)); }
+		public void CancelInvoke(string methodName) { Engine.w.invokes.RemoveAll(i => i.m == this && i.name == methodName); }
 
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{

@@ -52,31 +52,23 @@ namespace UnityEngine
 				{
 					string[] p = line.Split('\t', 3);
 					if (p.Length == 3)
-						d[p[0]] = p[1] == "int" ? int.Parse(p[2]) : p[1] == "float" ? float.Parse(p[2], CultureInfo.InvariantCulture) : (object)p[2];
+						d[p[0]] = p[1] == "int" ? int.Parse(p[2]) : (object)float.Parse(p[2], CultureInfo.InvariantCulture);
 				}
 			return d;
 		}
 
 		public static int GetInt(string key, int defaultValue = 0) { return D.TryGetValue(key, out object v) && v is int i ? i : defaultValue; }
 		public static float GetFloat(string key, float defaultValue = 0) { return D.TryGetValue(key, out object v) && v is float f ? f : defaultValue; }
-		public static string GetString(string key, string defaultValue = "") { return D.TryGetValue(key, out object v) && v is string s ? s : defaultValue; }
-		public static bool HasKey(string key) { return D.ContainsKey(key); }
 		public static void SetInt(string key, int value) { Set(key, value); }
 		public static void SetFloat(string key, float value) { Set(key, value); }
-		public static void SetString(string key, string value) { Set(key, value); }
 		static void Set(string key, object value)
 		{
 			D[key] = value;
 			Save();
 		}
-		public static void DeleteAll()
-		{
-			D.Clear();
-			Save();
-		}
 		public static void Save()
 		{
-			File.WriteAllLines(FilePath, D.Select(kv => kv.Key + "\t" + (kv.Value is int ? "int" : kv.Value is float ? "float" : "string") + "\t"
+			File.WriteAllLines(FilePath, D.Select(kv => kv.Key + "\t" + (kv.Value is int ? "int" : "float") + "\t"
 				+ (kv.Value is float f ? f.ToString("R", CultureInfo.InvariantCulture) : kv.Value)));
 		}
 	}
@@ -86,7 +78,11 @@ namespace UnityEngine
 	{
 		static HttpClient http = new HttpClient { Timeout = TimeSpan.FromSeconds(15) };
 		Task<string> task;
-		public WWW(string url) { task = Task.Run(() => http.GetStringAsync(url)); }
+		public WWW(string url)
+		{
+			Debug.Log("WWW: GET " + url);
+			task = Task.Run(() => http.GetStringAsync(url));
+		}
 		public bool isDone { get { return task.IsCompleted; } }
 		public string error { get { return task.IsFaulted ? task.Exception.GetBaseException().Message : task.IsCanceled ? "Request timed out" : null; } }
 		public string text { get { return task.IsCompletedSuccessfully ? task.Result : ""; } }

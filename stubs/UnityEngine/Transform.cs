@@ -77,7 +77,6 @@ namespace UnityEngine
 		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
 		public void Rotate(float x, float y, float z) { localRotation = localRotation * Quaternion.Euler(x, y, z); }
 
-		public int childCount { get { return kids.Count; } }
 		public Transform GetChild(int index) { return kids[index]; }
 		// A path of child names separated by '/'; inactive children are found too.
 		public Transform Find(string name)
