@@ -73,7 +73,7 @@ public static class Everyplay
 
 	public static void ShowSharingModal()
 	{
-		Debug.Log("Everyplay: sharing");
+		Debug.Log("Everyplay: sharing is not supported on this device");
 	}
 
 	public static void Show()

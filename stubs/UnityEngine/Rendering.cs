@@ -108,7 +108,6 @@ namespace UnityEngine
 		bool playing;
 		public bool isPlaying { get { return playing; } }
 		public void Play() { playing = true; }
-		public void Stop() { playing = false; }
 	}
 
 	public class AudioSource : Behaviour
