@@ -84,9 +84,7 @@ public static class Scenes
 		var admob = Make("AdMobController", null);
 		gui = Make("GUI", null);
 		var g = gui.AddComponent<GUIController>();
-		Transform p = g.transform;
-
-		p = Panel("ChooseRide", "Settings=EnterSettings Shop=EnterShop Leaderboards=OpenLeaderboards Multiplayer=SelectMultiplayerGame MoreGames=ShowMoreGames Replay=ShowReplay", true);
+		Transform p = Panel("ChooseRide", "Settings=EnterSettings Shop=EnterShop Leaderboards=OpenLeaderboards Multiplayer=SelectMultiplayerGame MoreGames=ShowMoreGames Replay=ShowReplay", true);
 		g.panelChooseRide = p.gameObject;
 		for (int i = 0; i < 3; i++)
 		{
