@@ -39,6 +39,7 @@ public static class Commands
 				case "tap": Tap(rest, true, true); break;
 				case "press": Tap(rest, true, false); break;
 				case "release": Tap(rest, false, true); break;
+				case "type": Type(a[1], rest.Substring(a[1].Length).TrimStart()); break;
 				case "touch":
 					Input.SetTouch(a.Length > 4 ? int.Parse(a[4]) : 0, new Vector2(F(a[2]), F(a[3])), Enum.Parse<TouchPhase>(a[1], true));
 					Engine.Frame();
@@ -101,6 +102,19 @@ public static class Commands
 			go.SendMessage("OnPress", false, SendMessageOptions.DontRequireReceiver);
 			go.SendMessage("OnClick", null, SendMessageOptions.DontRequireReceiver);
 		}
+		Engine.Frame();
+	}
+
+	// NGUI's part: what the player types into the text field NAME becomes its label's text.
+	static void Type(string name, string text)
+	{
+		GameObject go = Active().FirstOrDefault(g => g.name == name && g.GetComponent<UIInput>() != null);
+		if (go == null)
+		{
+			Console.WriteLine("no active text field " + name);
+			return;
+		}
+		go.GetComponent<UIInput>().label.text = text;
 		Engine.Frame();
 	}
 

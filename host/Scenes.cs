@@ -227,7 +227,7 @@ public static class Scenes
 			Button(p, "RateStar" + (i + 1), "Star" + numbers[i] + "Pressed", ru);
 		Button(p, "RateClose", "Close", ru);
 		p = Make("MailBG", ru.transform).transform;
-		Add<UIInput>(p, "TextBox").label = Label(p.Find("TextBox"), "Label", "Nice game");
+		Add<UIInput>(p, "TextBox").label = Label(p.Find("TextBox"), "Label");
 		Button(p, "Submit", "Submit", ru);
 		Button(p, "RateClose", "Close", ru);
 	}

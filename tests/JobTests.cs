@@ -469,7 +469,7 @@ public class JobTests
 		Assert.True(RateUs.instance.gameObject.activeSelf);
 		Play.Do("tap RateStar2");
 		Assert.True(RateUs.instance.transform.Find("MailBG").gameObject.activeSelf);
-		Play.Do("tap Submit");
+		Play.Do("type TextBox Nice game", "tap Submit");
 		Assert.Contains("WWW: GET http://reviews.example/php/send-mail-review.php?Email=reviews@mail.example&Name=Parking+Game&Subject=2+Stars&Message=Nice+game", Out);
 		Assert.False(RateUs.instance.gameObject.activeSelf);
 		Assert.False(Ui("ChooseRide/Rate1").activeSelf);
