@@ -36,6 +36,7 @@ public class GameManager : SingletonBehaviour<GameManager>
 	public int currentLevel;
 	[HideInInspector]
 	public int[][] levelsUnlocked;
+	// The score of the last winning run; stars and times are the best.
 	[HideInInspector]
 	public int[][] levelScores;
 	[HideInInspector]
@@ -175,7 +176,7 @@ public class GameManager : SingletonBehaviour<GameManager>
 			}
 			// 1000 for each star, plus 10 for each whole second left of the target time.
 			int score = timer.score * 1000 + Mathf.Max(0, (int)(targetTimes[level] - timer.guiTime)) * 10;
-			levelScores[car][level] = Mathf.Max(levelScores[car][level], score);
+			levelScores[car][level] = score;
 			if (level + 1 < levels)
 			{
 				levelsUnlocked[car][level + 1] = 1;

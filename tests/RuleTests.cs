@@ -238,17 +238,18 @@ public class RuleTests
 	}
 
 	[Fact]
-	public void RecordsKeepBestAndLoadBack()
+	public void RecordsKeepBestStarsAndTimeAndTheLastScoreAndLoadBack()
 	{
 		string prefs = Enter(1);
-		// time, stars -> best stars, best time, best score
-		foreach (var (time, stars, best, bestTime, bestScore) in new[] { (30f, 2, 2, 30f, 2100), (100f, 1, 2, 30f, 2100), (10f, 3, 3, 10f, 3300) })
+		// time, stars -> best stars, best time, this run's score
+		foreach (var (time, stars, best, bestTime, score) in new[] { (30f, 2, 2, 30f, 2100), (100f, 1, 2, 30f, 1000), (10f, 3, 3, 10f, 3300) })
 		{
 			Timer t = Timer.instance;
 			t.guiTime = time;
 			t.score = stars;
 			GM.GameOver(true);
-			Assert.Equal((best, bestTime, bestScore, 1), (GM.levelStars[0][0], GM.levelTimes[0][0], GM.levelScores[0][0], GM.levelsUnlocked[0][1]));
+			Assert.Equal((best, bestTime, score, 1), (GM.levelStars[0][0], GM.levelTimes[0][0], GM.levelScores[0][0], GM.levelsUnlocked[0][1]));
+			Assert.Equal("" + score, G.summaryScore.text);
 			Play.Do("tap Retry", "wait 2.1");
 		}
 		Play.Start(prefs);
