@@ -48,7 +48,7 @@ public class BoatControl : BaseVehicle {
 	void Start () {
 		// The rigidbody is rebuilt so mass, drag and centre of mass always come from these fields.
 		if (rigidbody) {
-			Destroy(rigidbody);
+			DestroyImmediate(rigidbody);
 		}
 		
 		this.gameObject.AddComponent<Rigidbody>();
@@ -148,6 +148,11 @@ public class BoatControl : BaseVehicle {
 		float fSp = Vector3.Dot(rigidbody.velocity, transform.forward);
         speed = fSp;
 
+        if (speed < 0)
+        {
+            steer = -steer;
+        }
+
         if (motor == 0)
         {
             // Forward speed is clamped to 2.5..100, so slow or reversing boats still turn at the
@@ -157,11 +162,6 @@ public class BoatControl : BaseVehicle {
         else
         {
             rigidbody.AddTorque(transform.up * Mathf.Clamp(fSp, 2.5f, 100f) * rudder * steer * cogY * -60f);
-        }
-
-        if (speed < 0)
-        {
-            steer = -steer;
         }
 		
 		//Update engine sound

@@ -16,6 +16,7 @@ public class GooglePlayController : SingletonBehaviour<GooglePlayController> {
     }
 
 	void Awake() {
+		_userWasPrompt = PlayerPrefsX.GetBool("GPPrompt");
 		GPGManager.loadScoresSucceededEvent += LoadScoresSucceededEvent;
 		PlayGameServices.attemptSilentAuthentication();
 	}
@@ -40,6 +41,8 @@ public class GooglePlayController : SingletonBehaviour<GooglePlayController> {
 	}
 	
 	private void LoadScoresSucceededEvent(List<GPGScore> scores) {
+	  if (scores.Count == 0)
+	    return;
 	  double rank = scores.Max(score => score.rank);
 	  GUIController.instance.UpdateRank((int)rank);
 	}

@@ -119,7 +119,7 @@ public class RateUs : MonoBehaviour
         {
             return;
         }
-        if (instance.gameObject != null)
+        if (instance != null)
         {
             instance.gameObject.SetActive(true);
         }

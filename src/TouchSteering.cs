@@ -441,6 +441,10 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 							relativePosition = startPosition;
 							lastRelativePosition = relativePosition;
 							lastPosition = relativePosition - wheelCenter;
+							if(!rightHanded)
+							{
+								lastPosition.x = 1 - relativePosition.x - Mathf.Abs(wheelCenter.x);
+							}
 							
 							direction = (int)AngleDir(lastPosition, relativePosition - wheelCenter, Vector3.forward);
 						}
@@ -529,7 +533,7 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 				
 				angle = Mathf.Clamp(angle, -maxAngle, maxAngle);
 				
-				if(Mathf.Abs(angle) < maxAngle)
+				if(Mathf.Abs(angle) <= maxAngle)
 				{
 					steeringWheelGO.localRotation = Quaternion.Euler(0, 0, angle);
 					steerValue = angle/maxAngle;
@@ -572,7 +576,7 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 			
 			if(!steering)
 			{
-				if(Mathf.Abs(buttonSteerValue) > 0.1f)
+				if(Mathf.Abs(accX) > 0.1f)
 				{
 					accX -= steeringWheelRotationSpeed * Time.deltaTime * Mathf.Sign(accX);	
 				}
@@ -644,7 +648,7 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 				{
 					steeringButtonsGO.SetActive(false);
 				}
-				else if(wheelSteering)
+				else
 				{
 					steeringWheelGO.gameObject.SetActive(false);
 				}
@@ -662,7 +666,7 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 			{
 				steeringButtonsGO.SetActive(true);
 			}
-			else if(wheelSteering)
+			else
 			{
 				steeringWheelGO.gameObject.SetActive(true);
 			}

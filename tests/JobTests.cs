@@ -64,6 +64,9 @@ public class JobTests
 		foreach (string s in new[] { "IAP: init", "Vungle: init", "AdColony: configured", "Google Play: signed in", "Nextpeer: init", "TapJoy: HandleTapjoyConnectSuccess", "InMobi: init", "MobileCore: init" })
 			Assert.Contains(s, Out);
 		Assert.True(AdMob.bannerShown);
+		// A player already asked to sign in, and not signed in, is not asked again on a later launch.
+		Play.Start(Saved("GPPrompt=1"));
+		Assert.DoesNotContain("Google Play: signed in", Out);
 	}
 
 	[Fact]
@@ -164,6 +167,10 @@ public class JobTests
 		Play.Do("touch moved 1152 72", "wait 3");
 		Assert.True(TouchSteering.instance.breakValue > 0.8f);
 		Assert.True(boat.speed < speed - 2, "speed " + boat.speed);
+		// A boat that already has a rigidbody when it starts gets a new one.
+		var copy = (GameObject)Object.Instantiate(boat.gameObject);
+		Play.Do("wait 0.02");
+		Assert.True(copy.rigidbody && copy.rigidbody.mass == boat.mass);
 	}
 
 	[Fact]

@@ -23,13 +23,16 @@ public static class PlayGameServices
 	// Replaced, never changed in place, so a snapshot of the field keeps its contents.
 	public static Dictionary<string, long> best = new Dictionary<string, long>();
 
+	// The device remembers a player who signed in on an earlier launch; here it is kept in PlayerPrefs.
 	public static void attemptSilentAuthentication()
 	{
+		signedIn = PlayerPrefs.GetInt("GPGSignedIn") == 1;
 	}
 
 	public static void authenticate()
 	{
 		signedIn = true;
+		PlayerPrefs.SetInt("GPGSignedIn", 1);
 		Debug.Log("Google Play: signed in");
 	}
 
@@ -163,5 +166,10 @@ public static class PlayerPrefsX
 	public static void SetBool(string key, bool value)
 	{
 		PlayerPrefs.SetInt(key, value ? 1 : 0);
+	}
+
+	public static bool GetBool(string key)
+	{
+		return PlayerPrefs.GetInt(key) == 1;
 	}
 }

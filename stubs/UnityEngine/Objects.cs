@@ -153,6 +153,12 @@ namespace UnityEngine
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type t)
 		{
+			// As in Unity, a second Rigidbody is refused, even while the first waits for its Destroy.
+			if (t == typeof(Rigidbody) && comps.Exists(c => c is Rigidbody))
+			{
+				Debug.LogError("Can't add Rigidbody to " + name + ": it has one already");
+				return null;
+			}
 			foreach (RequireComponent r in t.GetCustomAttributes(typeof(RequireComponent), true))
 				foreach (Type q in r.types)
 					if (q != null && GetComponent(q) == null)
