@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// Plain data holding a zone id and its type. It is not a component.
 /// </summary>
-public class ADCVideoZone : object {
+public class ADCVideoZone {
 
 	public ADCVideoZoneType zoneType;
 	public string zoneId = string.Empty;

@@ -182,7 +182,7 @@ public class BoatControl : BaseVehicle {
 
     public override bool MostlyStopped()
     {
-        return Mathf.Abs(Vector3.Dot(rigidbody.velocity, transform.forward)) <= minParkingSpeed ? true : false;
+        return Mathf.Abs(Vector3.Dot(rigidbody.velocity, transform.forward)) <= minParkingSpeed;
     }
 	
 	void OnTriggerStay (Collider coll) {

@@ -30,7 +30,7 @@ public class GooglePlayController : SingletonBehaviour<GooglePlayController> {
 
 	public void PostScore(int score) {
 		if (PlayGameServices .isSignedIn()) {
-			PlayGameServices.submitScore(PluginsConfiguration.googlePlayLeaderboards[GameManager.instance.selectedMode],(long) score);
+			PlayGameServices.submitScore(PluginsConfiguration.googlePlayLeaderboards[GameManager.instance.selectedMode], score);
 		}
 	}
 	

@@ -4,7 +4,6 @@ public class InMobiController : MonoBehaviour {
     public static InMobiController instance;
 
     void Awake() {
-        instance = null;
         instance = this;
         InMobiAndroid.init(PluginsConfiguration.InMobiAppID, null);
     }

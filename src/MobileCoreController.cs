@@ -6,7 +6,6 @@ public class MobileCoreController : MonoBehaviour {
     private MobilecoreAndroid mMobileCoreAndroid = null;
 	
     void Awake() {
-        instance = null;
         instance = this;
         mMobileCoreAndroid = new MobilecoreAndroid("YOUR_MOBILECORE_APP_ID", 1, this.gameObject, new string[]{"ALL_UNITS"});
         Debug.Log("Show MobileCore");

@@ -28,7 +28,6 @@ public class RateUs : MonoBehaviour
 
     private void Awake()
     {
-        instance = null;
         instance = this;
 
         StarsBG = transform.FindChild("StarsBG");
