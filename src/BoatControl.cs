@@ -85,18 +85,18 @@ public class BoatControl : BaseVehicle {
         }
 
 		float waterLevel = waterSurface.collider.bounds.max.y + waterLevelOffset;
-		var deepWaterValue = transform.position.y - waterLevel;
+		var heightAboveWater = transform.position.y - waterLevel;
 		// This is the submerged fraction, 0..1. With size.y 3, a centre 1.5 above the water gives
 		// 0, at the water 0.5, and 1.5 below gives 1.
-		var volumeFactor = Mathf.Clamp01((-deepWaterValue + 0.5f*size.y)/size.y);
+		var volumeFactor = Mathf.Clamp01((-heightAboveWater + 0.5f*size.y)/size.y);
 		
 		// The lift point moves toward the lower side as the hull tilts, which pushes the boat back
 		// level.
-		var fwd = transform.TransformPoint(-new Vector3(transform.right.y*size.x*0.5f, 0, transform.forward.y*size.z*0.5f));
-        fwd.x += waterSurface.waveXMotion1 * Mathf.Sin(waterSurface.waveFreq1 * Time.time) + waterSurface.waveXMotion2 * Mathf.Sin(waterSurface.waveFreq2 * Time.time) + waterSurface.waveXMotion3 * Mathf.Sin(waterSurface.waveFreq3 * Time.time);
-        fwd.z += waterSurface.waveYMotion1 * Mathf.Sin(waterSurface.waveFreq1 * Time.time) + waterSurface.waveYMotion2 * Mathf.Sin(waterSurface.waveFreq2 * Time.time) + waterSurface.waveYMotion3 * Mathf.Sin(waterSurface.waveFreq3 * Time.time);
+		var liftPoint = transform.TransformPoint(-new Vector3(transform.right.y*size.x*0.5f, 0, transform.forward.y*size.z*0.5f));
+        liftPoint.x += waterSurface.waveXMotion1 * Mathf.Sin(waterSurface.waveFreq1 * Time.time) + waterSurface.waveXMotion2 * Mathf.Sin(waterSurface.waveFreq2 * Time.time) + waterSurface.waveXMotion3 * Mathf.Sin(waterSurface.waveFreq3 * Time.time);
+        liftPoint.z += waterSurface.waveYMotion1 * Mathf.Sin(waterSurface.waveFreq1 * Time.time) + waterSurface.waveYMotion2 * Mathf.Sin(waterSurface.waveFreq2 * Time.time) + waterSurface.waveYMotion3 * Mathf.Sin(waterSurface.waveFreq3 * Time.time);
         // With volume 9000 and mass 3000, lift balances weight at a submerged fraction of 1/3.
-        rigidbody.AddForceAtPosition(-volume*volumeFactor*Physics.gravity, fwd);
+        rigidbody.AddForceAtPosition(-volume*volumeFactor*Physics.gravity, liftPoint);
 		
 		Vector3 propPos = Vector3.zero;
 		if (propellerPosition!=null) {
@@ -105,13 +105,13 @@ public class BoatControl : BaseVehicle {
 		else {
 			propPos = new Vector3(0, -size.y*0.5f, -size.z*0.5f);
 		}
-		Vector3 bck = transform.TransformPoint(propPos);
+		Vector3 propellerPoint = transform.TransformPoint(propPos);
 		
 		// Thrust is applied only while the propeller point is below the water level.
-		if (bck.y < waterLevel) {	
+		if (propellerPoint.y < waterLevel) {	
 			float rad = steer*propellerTurningAngle*Mathf.Deg2Rad;
 			// Thrust turns by steer × propellerTurningAngle, so full steer gives 20°.
-			var eForce = transform.forward*Mathf.Cos(rad) - transform.right*Mathf.Sin(rad);
+			var thrustDirection = transform.forward*Mathf.Cos(rad) - transform.right*Mathf.Sin(rad);
 			
 			// Add more engine power if you try to decelerate with engine force
 			float outSizeFactor = 1f;
@@ -120,7 +120,7 @@ public class BoatControl : BaseVehicle {
 			if (Mathf.Sign(Vector3.Dot(rigidbody.velocity, transform.forward)) != Mathf.Sign(motor) || Mathf.Approximately(motor, 0f))
 				outSizeFactor = 3;
 			
-			rigidbody.AddForceAtPosition(eForce*engineForce*motor*0.25f*outSizeFactor, bck);
+			rigidbody.AddForceAtPosition(thrustDirection*engineForce*motor*0.25f*outSizeFactor, propellerPoint);
 			
 			if (engineSpume!=null) {
 				engineSpume.rotation = Quaternion.LookRotation(-transform.forward*Mathf.Sign(motor));
@@ -136,8 +136,8 @@ public class BoatControl : BaseVehicle {
         Vector3 dragForce = -Vector3.Scale(localVelocity, drag);
 
         // Drag acts below the water by the hull's vertical half-extent, which resists rolling.
-        float bck1 = Mathf.Abs(transform.forward.y) * size.z * 0.5f + Mathf.Abs(transform.up.y) * size.y * 0.5f;
-        var antiRollPos = new Vector3(transform.position.x, waterLevel - bck1, transform.position.z);
+        float dragDepth = Mathf.Abs(transform.forward.y) * size.z * 0.5f + Mathf.Abs(transform.up.y) * size.y * 0.5f;
+        var antiRollPos = new Vector3(transform.position.x, waterLevel - dragDepth, transform.position.z);
         // Drag grows with speed squared and with submersion, up to waterDragFactor times (8×) when
         // fully under.
         rigidbody.AddForceAtPosition(transform.TransformDirection(dragForce) * rigidbody.velocity.magnitude * (1f + volumeFactor * (waterSurface.waterDragFactor - 1f)), antiRollPos);
@@ -145,8 +145,8 @@ public class BoatControl : BaseVehicle {
         rigidbody.AddForce(transform.TransformDirection(dragForce) * 500);
 		
 		// Steering
-		float fSp = Vector3.Dot(rigidbody.velocity, transform.forward);
-        speed = fSp;
+		float forwardSpeed = Vector3.Dot(rigidbody.velocity, transform.forward);
+        speed = forwardSpeed;
 
         if (speed < 0)
         {
@@ -157,11 +157,11 @@ public class BoatControl : BaseVehicle {
         {
             // Forward speed is clamped to 2.5..100, so slow or reversing boats still turn at the
             // 2.5 rate. The off-throttle factor is 20 × -10 = -200 against -60 under power.
-            rigidbody.AddTorque(transform.up * Mathf.Clamp(fSp, 2.5f, 100f) * rudder * steer * 20f * cogY * -10f);
+            rigidbody.AddTorque(transform.up * Mathf.Clamp(forwardSpeed, 2.5f, 100f) * rudder * steer * 20f * cogY * -10f);
         }
         else
         {
-            rigidbody.AddTorque(transform.up * Mathf.Clamp(fSp, 2.5f, 100f) * rudder * steer * cogY * -60f);
+            rigidbody.AddTorque(transform.up * Mathf.Clamp(forwardSpeed, 2.5f, 100f) * rudder * steer * cogY * -60f);
         }
 		
 		//Update engine sound
