@@ -233,9 +233,9 @@ public class RateUs : MonoBehaviour
     float GetIOSVersion()
     {
         float LocalVersion = -1;
-        string S = SystemInfo.operatingSystem.Replace("iPhone OS ", string.Empty);
+        string version = SystemInfo.operatingSystem.Replace("iPhone OS ", string.Empty);
         // Only the first character is parsed, so "7.1.2" gives 7. A failed parse yields 0.
-        float.TryParse(S.Substring(0, 1), out LocalVersion);
+        float.TryParse(version.Substring(0, 1), out LocalVersion);
         return LocalVersion;
     }
 

@@ -37,10 +37,10 @@ public class SelectModeButton : MonoBehaviour {
 					// product is overwritten with the mode's item so the title and message match
 					// the locked mode, not the inspector value.
 					product = (PluginsConfiguration.ShopItems)item;
-					var tittle = GetTittleForProduct ();
+					var title = GetTitleForProduct ();
 					var message = GetMessageForProduct ();
 					DialogManager.Instance.SetLabel ("Yes, Sure!", "No, Thanks!", "CLOSE");
-					DialogManager.Instance.ShowSelectDialog (tittle, message, (result) => 
+					DialogManager.Instance.ShowSelectDialog (title, message, (result) => 
 					{
 						if (result) OnDialogYes ();
 					});
@@ -65,7 +65,7 @@ public class SelectModeButton : MonoBehaviour {
 		}
 	}
 
-	private string GetTittleForProduct()
+	private string GetTitleForProduct()
 	{
 		// Products are matched by a substring of the enum name. A name containing more than one
 		// key gets the first match.

@@ -9,10 +9,10 @@ public class ShopButtons : MonoBehaviour {
 	void OnPress(bool pressed)
 	{
 		if (pressed) {
-			var tittle = GetTittleForProduct ();
+			var title = GetTitleForProduct ();
 			var message = GetMessageForProduct ();
 			DialogManager.Instance.SetLabel ("Yes, Sure!", "No, Thanks!", "CLOSE");
-			DialogManager.Instance.ShowSelectDialog (tittle, message, (result) => 
+			DialogManager.Instance.ShowSelectDialog (title, message, (result) => 
 			{
 				if (result) {
 					OnDialogYes ();
@@ -44,7 +44,7 @@ public class ShopButtons : MonoBehaviour {
 		}
 	}
 
-	private string GetTittleForProduct()
+	private string GetTitleForProduct()
 	{
 		if (product.ToString().Contains ("modeBaby")) {
 			return "Would you like to unlock Mode Baby?";

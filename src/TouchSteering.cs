@@ -40,7 +40,7 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 	Transform motorGear;
 	
 	public GameObject steeringWheelPrefab;
-	Transform steeringWheelGO;
+	Transform steeringWheel;
 	
 	public GameObject steeringButtonsPrefab;
 	GameObject steeringButtonsGO;
@@ -103,8 +103,8 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 		motorGearValue = motorGO.transform.Find("MotorPower");
 		motorGear = motorGO.transform.Find("MotorLever");
 		
-		steeringWheelGO = (Instantiate(steeringWheelPrefab) as GameObject).transform;
-		steeringWheelGO.parent = guiContainer;
+		steeringWheel = (Instantiate(steeringWheelPrefab) as GameObject).transform;
+		steeringWheel.parent = guiContainer;
 		
 		steeringButtonsGO = Instantiate(steeringButtonsPrefab) as GameObject;
 		steeringButtonsGO.transform.parent = guiContainer;
@@ -115,7 +115,7 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 		turnRightHudElement = steeringButtonsGO.transform.Find("TurnRight").GetComponent<HudElementController>();
 		turnRightHudElement.guiCamera = guiCamera;
 		
-		wheelHudElement = steeringWheelGO.GetComponent<HudElementController>();
+		wheelHudElement = steeringWheel.GetComponent<HudElementController>();
 		wheelHudElement.guiCamera = guiCamera;
 		
 		motorOffset = motorHudElement.ScreenPositionOffset;
@@ -202,7 +202,7 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 	public void ChangeToButtonSteering()
 	{
 		steeringButtonsGO.SetActive(true);
-		steeringWheelGO.gameObject.SetActive(false);
+		steeringWheel.gameObject.SetActive(false);
 		
 		UpdateGasBrakeButtons();
 	}
@@ -210,7 +210,7 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 	public void ChangeToTiltSteering()
 	{
 		steeringButtonsGO.SetActive(false);
-		steeringWheelGO.gameObject.SetActive(true);
+		steeringWheel.gameObject.SetActive(true);
 		
 		UpdateGasBrakeButtons();
 	}
@@ -246,17 +246,17 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 	public void ChangeToWheelSteering()
 	{
 		steeringButtonsGO.SetActive(false);
-		steeringWheelGO.gameObject.SetActive(true);
+		steeringWheel.gameObject.SetActive(true);
 		
 		UpdateGasBrakeButtons();
 	}
 	
-	public void TurnCameraLeft(bool stared)
+	public void TurnCameraLeft(bool pressed)
 	{
 		vehicleCamera.frontCarCamera = false;
 		vehicleCamera.topCarCamera = false;
 	
-		if(stared)
+		if(pressed)
 		{
 			cameraRotation = vehicleCamera.wantedRotationAngle;
 			
@@ -269,12 +269,12 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 		}		
 	}
 	
-	public void TurnCameraRight(bool stared)
+	public void TurnCameraRight(bool pressed)
 	{
 		vehicleCamera.frontCarCamera = false;
 		vehicleCamera.topCarCamera = false;
 	
-		if(stared)
+		if(pressed)
 		{
 			cameraRotation = vehicleCamera.wantedRotationAngle;
 			
@@ -535,7 +535,7 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 				
 				if(Mathf.Abs(angle) <= maxAngle)
 				{
-					steeringWheelGO.localRotation = Quaternion.Euler(0, 0, angle);
+					steeringWheel.localRotation = Quaternion.Euler(0, 0, angle);
 					steerValue = angle/maxAngle;
 				}
 				
@@ -547,11 +547,11 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 				if(Mathf.Abs(steerValue) > 0.1f)
 				{
 					steerValue -= steeringWheelRotationSpeed * Time.deltaTime * Mathf.Sign(steerValue);
-					steeringWheelGO.localRotation = Quaternion.Euler(0, 0, steerValue*maxAngle);
+					steeringWheel.localRotation = Quaternion.Euler(0, 0, steerValue*maxAngle);
 				}
 				else
 				{
-					steeringWheelGO.localRotation = Quaternion.Euler(0, 0, 0);
+					steeringWheel.localRotation = Quaternion.Euler(0, 0, 0);
 					steerValue = 0;
 				}				
 				
@@ -650,7 +650,7 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 				}
 				else
 				{
-					steeringWheelGO.gameObject.SetActive(false);
+					steeringWheel.gameObject.SetActive(false);
 				}
 				
 				motorGO.SetActive(false);
@@ -668,7 +668,7 @@ public class TouchSteering : SingletonBehaviour<TouchSteering>
 			}
 			else
 			{
-				steeringWheelGO.gameObject.SetActive(true);
+				steeringWheel.gameObject.SetActive(true);
 			}
 			
 			motorGO.SetActive(true);

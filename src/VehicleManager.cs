@@ -28,14 +28,14 @@ public class VehicleManager : SingletonBehaviour<VehicleManager>
 
 		if (vehicleType == VehicleTypes.boats)
 		{
-			BoatCamera playerCar = player.GetComponent<BoatCamera>();
+			BoatCamera boatCamera = player.GetComponent<BoatCamera>();
 			
-			if (playerCar != null)
+			if (boatCamera != null)
 			{
-				playerCamera.distance = playerCar.distance;
-				playerCamera.height = playerCar.height;
-				playerCamera.targetHeightRatio = playerCar.heightRatio;
-				playerCamera.topCameraOffset = playerCar.topCameraOffset;
+				playerCamera.distance = boatCamera.distance;
+				playerCamera.height = boatCamera.height;
+				playerCamera.targetHeightRatio = boatCamera.heightRatio;
+				playerCamera.topCameraOffset = boatCamera.topCameraOffset;
 			}
 			else
 				Debug.LogWarning("Missing boat camera script, leaving default setup");		
@@ -45,14 +45,14 @@ public class VehicleManager : SingletonBehaviour<VehicleManager>
 		{
 			gameObject.AddComponent<CarMain>();
 			
-			CarCameras playerCar = player.GetComponent<CarCameras>();	
+			CarCameras carCameras = player.GetComponent<CarCameras>();	
 			
-			if (playerCar != null)
+			if (carCameras != null)
 			{
-				playerCamera.distance = playerCar.viewDistance;
-				playerCamera.height = playerCar.viewHeight;
-				playerCamera.targetHeightRatio = playerCar.targetHeightRatio;
-				playerCamera.topCameraOffset = playerCar.topCameraOffset;
+				playerCamera.distance = carCameras.viewDistance;
+				playerCamera.height = carCameras.viewHeight;
+				playerCamera.targetHeightRatio = carCameras.targetHeightRatio;
+				playerCamera.topCameraOffset = carCameras.topCameraOffset;
 			}
 			else
 				Debug.LogWarning("Missing car camera script, leaving default setup");
