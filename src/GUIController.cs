@@ -756,7 +756,7 @@ public class GUIController : SingletonBehaviour<GUIController>
 	public void SelectMultiplayerGame()
 	{
 		if(NextpeerController.instance.nextpeerSupported){
-			GameManager.instance.selectedCar = UnityEngine.Random.Range(0,3);
+			GameManager.instance.selectedCar = UnityEngine.Random.Range(0, GameManager.instance.cars);
 			multiplayerGame = true;
 			EnterLevels();
 		}
